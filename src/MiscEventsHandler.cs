@@ -1,0 +1,24 @@
+using UnityEngine;
+
+public class MiscEventsHandler : MonoBehaviour 
+{
+    void exitApplication ()
+    {
+        Application.Quit();
+    }
+
+    void Start ()
+    {
+        OVRMessenger.AddListener("EXIT APPLICATION", exitApplication);
+    }
+
+    void Update()
+    {
+        // GetKey is true on every frame the key is held, so this broadcasts repeatedly while
+        // moveState is 0.
+        if (Input.GetKey(KeyCode.Return) && GameObject.FindWithTag("Player").GetComponent<PlayerCarriage>().moveState == 0)
+        {
+            OVRMessenger.Broadcast("start game");
+        }
+    }
+}
