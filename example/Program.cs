@@ -1,22 +1,19 @@
-// The start: does the host's part that Unity's scene file and player would do. It builds the
-// game's objects with their Inspector values, plays the player's part with a fixed script (the
-// headset moves the eyes, Return is held, the gaze rests on a menu item), runs the frames and
-// prints what the player would see after each step, until the game asks Application.Quit.
+// The start, in Unity's place: builds the scene with its Inspector values, plays the player by a
+// fixed script (eyes, Return, gaze) and prints each step, until the game asks Application.Quit.
 using System;
 using System.Linq;
 using UnityEngine;
 
-static class Program
+public static class Program
 {
 	static PlayerCarriage carriage;
 	static Transform leftEye, rightEye, gaze, level, menu;
 	static TextMesh readout, lastGame;
 	static TextMesh[] signs;
-	static Renderer fade;
 
 	static void Main()
 	{
-		var player = Make("Player", 0, 0, 0);
+		var player = Make("Player");
 		player.tag = "Player";
 		player.AddComponent<AudioSource>().clip = Clip("rolling");
 		carriage = player.AddComponent<PlayerCarriage>();
@@ -39,7 +36,7 @@ static class Program
 		hearing.isTrigger = true;
 		ears.AddComponent<AudioTrigger>();
 
-		var looper = Make("Level", 0, 0, 0).AddComponent<LevelLooper>();
+		var looper = Make("Level").AddComponent<LevelLooper>();
 		level = looper.transform;
 		var pole = Make("Pole", 0.8f, 1.6f, -1000);
 		pole.AddComponent<Obstacle>();
@@ -49,7 +46,7 @@ static class Program
 		passing.clips = new[] { Clip("whoosh"), Clip("swish") };
 		passing.clipsExit = new[] { Clip("whoosh fading") };
 		looper.obstaclePrefabs = new[] { pole.transform };
-		looper.visualEnvironment = Make("Ground", 0, 0, 0).transform;
+		looper.visualEnvironment = Make("Ground").transform;
 
 		signs = new[] { 25, 50, 75 }.Select(metres =>
 		{
@@ -71,14 +68,14 @@ static class Program
 		lastGameObject.AddComponent<Renderer>();
 		lastGame = lastGameObject.AddComponent<TextMesh>();
 		lastGameObject.AddComponent<LastGameDistanceInfo>();
-		Make("Events", 0, 0, 0).AddComponent<MiscEventsHandler>();
+		Make("Events").AddComponent<MiscEventsHandler>();
 		var fader = Make("Fader", 0, 1.6f, 0.05f);
-		fade = fader.AddComponent<Renderer>();
+		var fade = fader.AddComponent<Renderer>();
 		fader.AddComponent<FadeOut>();
 		var readoutObject = Make("Readout", 0, 1.2f, 1, player);
 		readout = readoutObject.AddComponent<TextMesh>();
 		readoutObject.AddComponent<testnumberchanger>();
-		Make("Sounds", 0, 0, 0).AddComponent<Audio>().foo = Clip("music");
+		Make("Sounds").AddComponent<Audio>().foo = Clip("music");
 
 		Step("The fade runs out", () => !fade.enabled);
 		Input.keysHeld.Add(KeyCode.Return);
@@ -125,9 +122,9 @@ static class Program
 			Engine.Frame();
 		while (!until());
 		var poles = Engine.objects.Where(o => o.transform.parent == level).Take(3).Select(o => o.transform.position.z.ToString("0.0"));
-		Console.WriteLine("== {0}\n   carriage {1} at z {2:0.00}, speed {3:0.00}, distance {4:0.0} | menu {5}, scale {6:0.00} | fade {7}",
+		Console.WriteLine("== {0}\n   carriage {1} at z {2:0.00}, speed {3:0.00}, distance {4:0.0} | menu {5}, scale {6:0.00}",
 			what, carriage.moveState, carriage.transform.position.z, carriage.speed.magnitude, carriage.totalDistance + carriage.distanceFromOrgStartPos(),
-			menu.gameObject.activeInHierarchy ? "shown" : "hidden", menu.localScale.x, fade.enabled ? "on" : "off");
+			menu.gameObject.activeInHierarchy ? "shown" : "hidden", menu.localScale.x);
 		Console.WriteLine("   readout {0} | \"{1}\" | signs {2} | poles at {3} ...", readout.text, lastGame.text, string.Join(", ", signs.Select(s => s.text)), string.Join(", ", poles));
 	}
 
@@ -141,12 +138,12 @@ static class Program
 		hitItem.progressbar = Make(name + "Bar", x, 1.4f, 1.8f, item).transform;
 	}
 
-	static AudioClip Clip(string name)
+	public static AudioClip Clip(string name)
 	{
 		return new AudioClip { name = name };
 	}
 
-	static GameObject Make(string name, float x, float y, float z, GameObject parent = null)
+	public static GameObject Make(string name, float x = 0, float y = 0, float z = 0, GameObject parent = null)
 	{
 		var gameObject = new GameObject(name);
 		gameObject.transform.position = new Vector3(x, y, z);

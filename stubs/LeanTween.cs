@@ -27,15 +27,10 @@ public class LeanTween : MonoBehaviour
 	void Update()
 	{
 		done = Mathf.Clamp01(done + Time.deltaTime / time);
-		float t = done, eased;
-		if ((LeanTweenType)options["ease"] == LeanTweenType.easeInBack)
-			eased = t * t * ((overshoot + 1) * t - overshoot);
-		else
-		{
-			t -= 1;
-			eased = t * t * ((overshoot + 1) * t + overshoot) + 1;
-		}
-		target.transform.localScale = from + (to - from) * eased;
+		// easeOutBack runs easeInBack backwards: it overshoots the end instead of the start.
+		bool easeIn = (LeanTweenType)options["ease"] == LeanTweenType.easeInBack;
+		float t = easeIn ? done : 1 - done, eased = t * t * ((overshoot + 1) * t - overshoot);
+		target.transform.localScale = from + (to - from) * (easeIn ? eased : 1 - eased);
 		if (done < 1)
 			return;
 		if (options["onComplete"] != null)
