@@ -15,8 +15,8 @@ public class MiscEventsHandler : MonoBehaviour
     void Update()
     {
         // GetKey is true on every frame the key is held, so this broadcasts repeatedly while
-        // moveState is 0.
-        if (Input.GetKey(KeyCode.Return) && GameObject.FindWithTag("Player").GetComponent<PlayerCarriage>().moveState == 0)
+        // the carriage is still.
+        if (Input.GetKey(KeyCode.Return) && GameObject.FindWithTag("Player").GetComponent<PlayerCarriage>().moveState == PlayerCarriage.MoveState.still)
         {
             OVRMessenger.Broadcast("start game");
         }
