@@ -10,7 +10,7 @@ public class PlayerCarriage : MonoBehaviour
 	}
 
 	public bool debugInstantStart = false;
-	public Vector3 moveDirection = new Vector3(0.0f,0.0f,1.0f);
+	public Vector3 moveDirection = Vector3.forward;
 	public float acceleration = 0.001f;
 	public float maxSpeed = 1.0f;
 	public Vector3 speed = Vector3.zero;
